@@ -1,0 +1,83 @@
+using UnityEngine;
+using pumpkin.events;
+using pumpkin.display;
+using pumpkin.text;
+
+public class TouchInputHelper : MonoBehaviour {
+
+	private static TouchInputHelper _instance;	
+	private Stage stageRef;
+
+	 
+	/// <summary>
+	/// Unity's null check also treats a destroyed instance as missing, so it is searched for again.
+	/// </summary>
+	public static TouchInputHelper instance {
+		get {
+			if ( !_instance) {
+				_instance = (TouchInputHelper)FindObjectOfType(typeof (TouchInputHelper));
+			}
+			return _instance;
+		}
+	}
+	
+	public void releaseAll() {
+		TouchInputHelper[] list = FindObjectsOfType(typeof (TouchInputHelper)) as TouchInputHelper[];
+		for (int i = 0; i < list.Length; i++) {
+		}
+	}
+	
+	void Start(){
+		listenForAllFocusEvents(MovieClipOverlayCameraBehaviour.instance.stage);
+	}
+	
+	public void listenForAllFocusEvents(Stage stage) {
+		stageRef = stage;
+		stage.addEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
+		stage.addEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);		
+			
+	}
+	
+	/// <summary>
+	/// Remove the stage listeners so the stage stops calling into this destroyed component.
+	/// </summary>
+	void OnDestroy() {
+		if( stageRef != null ) {
+			stageRef.removeEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
+			stageRef.removeEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);
+		}
+	}
+	
+	public void bindTextFieldTouchInputEvents( TextField txt )  
+	{
+		txt.addEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
+		txt.addEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);
+	}
+	
+	protected void onTouchKeyboardFocusIn(CEvent e)
+	{
+		// target is the field that gained focus, even when the event is caught on the stage.
+		TextField txt = e.target as TextField;
+		if (txt != null)
+			handleTouchKeyboardFocusIn(txt);
+	}
+	
+	protected void handleTouchKeyboardFocusIn(TextField txt) {
+	}
+	
+	protected void onTouchKeyboardFocusOut(CEvent e)
+	{
+		// currentTarget is the object this listener was added to.
+		TextField txt = e.currentTarget as TextField;
+		if (txt != null)
+			handleTouchKeyboardFocusOut(txt);
+	}
+	
+	protected void handleTouchKeyboardFocusOut(TextField txt) {
+	}
+		
+		
+	void Update() {
+		
+	}
+}
