@@ -68,9 +68,10 @@ public class AnalyticsComponent : CoreComponentBehaviour, IAnalyticsImplementati
         }
     }
 
-    void OnStart()
+    protected override void OnStart()
     {
         instance = this;
+        m_LastUUID = UUID.uuid;
 
         // Defaults to half of batchCount: 32 gives 16.
         if (pressureBatchCount <= 0) {

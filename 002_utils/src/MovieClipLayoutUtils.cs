@@ -31,10 +31,6 @@ public class MovieClipLayoutUtils : MonoBehaviour
 		return layout.getOriginalProps(mc).getFloat("y");
 	}
 	
-	/// <summary>
-	/// Scale is read from getLayoutOriginalProps, which is a different table from the one the
-	/// position getters read.
-	/// </summary>
 	public static float getScaleX(MovieClip mc)
 	{
 		var layout = getMovieClipLayoutFromChild(mc);
@@ -42,7 +38,7 @@ public class MovieClipLayoutUtils : MonoBehaviour
 		if (layout == null)
 			return mc.scaleX;
 		
-		return layout.getLayoutOriginalProps(mc).getFloat("scaleX");
+		return layout.getOriginalProps(mc).getFloat("scaleX");
 	}
 	
 	public static float getScaleY(MovieClip mc)
@@ -52,7 +48,7 @@ public class MovieClipLayoutUtils : MonoBehaviour
 		if (layout == null)
 			return mc.scaleY;
 		
-		return layout.getLayoutOriginalProps(mc).getFloat("scaleY");
+		return layout.getOriginalProps(mc).getFloat("scaleY");
 	}
 	
 	/// <summary>

@@ -340,8 +340,26 @@ public class ScreenAutoDirInteractionManager {
 		}
 	}
 	
+	/// <summary>
+	/// Called each frame. An axis that leaves zero moves the selection once, the way it points on
+	/// the stage, whose y grows downward; a confirm clicks. Skips one call after being disabled.
+	/// </summary>
 	public void update() {
-		Vector2 ui;
+		if( m_DelayUpdate > 0 ) {
+			m_DelayUpdate--;
+			return;
+		}
+
+		Vector2 ui = new Vector2( Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical") );
+		if( (ui.x != 0 && m_LastAxis.x == 0) || (ui.y != 0 && m_LastAxis.y == 0) ) {
+			// moveInteractionDir picks candidates opposite the vector it gets.
+			moveInteractionDir( new Vector2(-ui.x, ui.y) );
+		}
+		m_LastAxis = ui;
+
+		if( inputDown ) {
+			click();
+		}
 	}
 
 	/// <summary>

@@ -7,6 +7,8 @@ public class TouchInputHelper : MonoBehaviour {
 
 	private static TouchInputHelper _instance;	
 	private Stage stageRef;
+	private TouchScreenKeyboard keyboard;
+	private TextField keyboardField;
 
 	 
 	/// <summary>
@@ -24,6 +26,7 @@ public class TouchInputHelper : MonoBehaviour {
 	public void releaseAll() {
 		TouchInputHelper[] list = FindObjectsOfType(typeof (TouchInputHelper)) as TouchInputHelper[];
 		for (int i = 0; i < list.Length; i++) {
+			list[i].closeKeyboard();
 		}
 	}
 	
@@ -63,21 +66,39 @@ public class TouchInputHelper : MonoBehaviour {
 	}
 	
 	protected void handleTouchKeyboardFocusIn(TextField txt) {
+		closeKeyboard();
+		keyboardField = txt;
+		keyboard = TouchScreenKeyboard.Open(txt.text);
 	}
 	
 	protected void onTouchKeyboardFocusOut(CEvent e)
 	{
-		// currentTarget is the object this listener was added to.
-		TextField txt = e.currentTarget as TextField;
+		// target is the field that lost focus, even when the event is caught on the stage.
+		TextField txt = e.target as TextField;
 		if (txt != null)
 			handleTouchKeyboardFocusOut(txt);
 	}
 	
 	protected void handleTouchKeyboardFocusOut(TextField txt) {
+		if (txt == keyboardField)
+			closeKeyboard();
 	}
 		
-		
+	/// <summary>
+	/// What is typed goes into the field; the keyboard closes once it is done.
+	/// </summary>
 	void Update() {
-		
+		if (keyboard == null)
+			return;
+		keyboardField.text = keyboard.text;
+		if (keyboard.done)
+			closeKeyboard();
+	}
+
+	void closeKeyboard() {
+		if (keyboard != null)
+			keyboard.active = false;
+		keyboard = null;
+		keyboardField = null;
 	}
 }

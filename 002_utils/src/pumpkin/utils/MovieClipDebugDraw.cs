@@ -60,10 +60,8 @@ namespace pumpkin.utils
 					childContainers.Add(obj as DisplayObjectContainer);
 			}
 
-			// Nested containers always get default options. The caller's options apply only to the
-			// top container.
 			for (int i = 0; i < childContainers.Count; i++)
-				drawBounds(childContainers[i], null);
+				drawBounds(childContainers[i], options);
 
 			// Added after the child loop, so the overlay is never walked as a child itself, and it
 			// is drawn above the existing children.
