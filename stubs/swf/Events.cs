@@ -7,7 +7,6 @@ namespace pumpkin.events
 
 		public string type;
 		public bool bubbles;
-		public bool cancelable;
 		public object target;
 		public object currentTarget;
 
@@ -15,7 +14,6 @@ namespace pumpkin.events
 		{
 			this.type = type;
 			this.bubbles = bubbles;
-			this.cancelable = cancelable;
 		}
 	}
 

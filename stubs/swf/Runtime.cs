@@ -65,12 +65,10 @@ namespace pumpkin.ui
 	{
 		public enum LayoutVersion { V1 }
 
-		public LayoutVersion version;
 		Dictionary<DisplayObject, SafeHashtable> m_OriginalProps = new Dictionary<DisplayObject, SafeHashtable>();
 
 		public MovieClipLayout(LayoutVersion version)
 		{
-			this.version = version;
 		}
 
 		/// <summary>
