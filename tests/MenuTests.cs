@@ -84,7 +84,7 @@ public class MenuTests : Scene
 		nav.setDefaultSelection(true);
 		Assert.Equal(2, multi.currentFrame);
 
-		nav.moveInteractionDir(new Vector2(-1, 0));
+		nav.moveInteractionDir(new Vector2(1, 0));
 		Assert.Equal(1, multi.currentFrame);
 		var overlay = single.getChildByName<Sprite>("__auto_dummy_autohilite");
 		Player.Frame(0);
@@ -102,8 +102,8 @@ public class MenuTests : Scene
 		button("btn_b", 100, 0);
 		MovieClip far = button("btn_far", 0, 300);
 		var nav = new ScreenAutoDirInteractionManager(screen, "btn_a");
-		nav.addAbdDirHint("btn_a", new Vector2(-1, 0), "btn_far");
-		nav.moveInteractionDir(new Vector2(-1, 0));
+		nav.addAbdDirHint("btn_a", new Vector2(1, 0), "btn_far");
+		nav.moveInteractionDir(new Vector2(1, 0));
 		Assert.Same(far, nav.getCurrentFocus());
 	}
 
@@ -120,11 +120,11 @@ public class MenuTests : Scene
 		var nav = new ScreenAutoDirInteractionManager(screen, "btn_a");
 
 		screen.parent.removeChild(screen);
-		nav.moveInteractionDir(new Vector2(-1, 0));
+		nav.moveInteractionDir(new Vector2(1, 0));
 		Assert.Same(a, nav.getCurrentFocus());
 
 		MovieClipOverlayCameraBehaviour.instance.stage.addChild(screen);
-		nav.moveInteractionDir(new Vector2(-1, 0));
+		nav.moveInteractionDir(new Vector2(1, 0));
 		Assert.Same(far, nav.getCurrentFocus());
 	}
 

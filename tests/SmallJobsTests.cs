@@ -175,7 +175,7 @@ public class SmallJobsTests : Scene
 			picked.Add(RandomUtils.randomWeightedId(new float[] { 1, 0, 2 }));
 		}
 		Assert.Equal(new HashSet<int> { 0, 2 }, picked);
-		Assert.Equal(7f, RandomUtils.randomWeightedDict(new Dictionary<float, float> { { 0, 5 }, { 2, 7 } }));
+		Assert.Equal(7f, RandomUtils.randomWeightedDict(new Dictionary<float, float> { { 0, 5 }, { 2.5f, 7 } }));
 		Assert.Contains(StringUtils.randomString(new[] { "a", "b" }), new[] { "a", "b" });
 	}
 

@@ -25,9 +25,9 @@ public class RandomUtils
 			pos -= weights[i];
 		}
 		
-		// The float Range can return the total itself, and then no index matches, so 0 is
-		// returned.
-		return 0;
+		// The float Range can return the total itself, and then no index matches, so the last
+		// index is returned.
+		return weights.Count - 1;
 	}
 	
 	public static int randomWeightedId(float[] weights)
@@ -47,7 +47,7 @@ public class RandomUtils
 			pos -= weights[i];
 		}
 		
-		return 0;
+		return weights.Length - 1;
 	}
 	
 	public static float randomWeightedDict(Dictionary<float, float> data)
@@ -58,7 +58,7 @@ public class RandomUtils
 		{
 			int k = (int)s;
 			keys.Add((float)k);
-			w.Add(data[k]);
+			w.Add(data[s]);
 		}
 		int pos = randomWeightedId(keys);
 		

@@ -233,9 +233,9 @@ public class ScreenAutoDirInteractionManager {
 			}
 				
 			
-			// Offset = |-1 - dot| = 1 + dot: 0 when the candidate lies exactly opposite dir, 2
-			// when exactly along it. With maxDotOffset 0.2, only dot <= -0.8 passes.
-			var AngleDif = -1 - newDot;
+			// Offset = |1 - dot|: 0 when the candidate lies exactly along dir, 2
+			// when exactly opposite it. With maxDotOffset 0.2, only dot >= 0.8 passes.
+			var AngleDif = 1 - newDot;
 			
 			newDot = Mathf.Abs(AngleDif);
 
@@ -352,8 +352,7 @@ public class ScreenAutoDirInteractionManager {
 
 		Vector2 ui = new Vector2( Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical") );
 		if( (ui.x != 0 && m_LastAxis.x == 0) || (ui.y != 0 && m_LastAxis.y == 0) ) {
-			// moveInteractionDir picks candidates opposite the vector it gets.
-			moveInteractionDir( new Vector2(-ui.x, ui.y) );
+			moveInteractionDir( new Vector2(ui.x, -ui.y) );
 		}
 		m_LastAxis = ui;
 

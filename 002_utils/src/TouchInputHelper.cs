@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using pumpkin.events;
 using pumpkin.display;
 using pumpkin.text;
@@ -9,6 +10,7 @@ public class TouchInputHelper : MonoBehaviour {
 	private Stage stageRef;
 	private TouchScreenKeyboard keyboard;
 	private TextField keyboardField;
+	private List<TextField> boundFields = new List<TextField>();
 
 	 
 	/// <summary>
@@ -42,12 +44,16 @@ public class TouchInputHelper : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Remove the stage listeners so the stage stops calling into this destroyed component.
+	/// Remove the stage and field listeners so they stop calling into this destroyed component.
 	/// </summary>
 	void OnDestroy() {
 		if( stageRef != null ) {
 			stageRef.removeEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
 			stageRef.removeEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);
+		}
+		for (int i = 0; i < boundFields.Count; i++) {
+			boundFields[i].removeEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
+			boundFields[i].removeEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);
 		}
 	}
 	
@@ -55,6 +61,7 @@ public class TouchInputHelper : MonoBehaviour {
 	{
 		txt.addEventListener(FocusEvent.FOCUS_IN, onTouchKeyboardFocusIn);
 		txt.addEventListener(FocusEvent.FOCUS_OUT, onTouchKeyboardFocusOut);
+		boundFields.Add(txt);
 	}
 	
 	protected void onTouchKeyboardFocusIn(CEvent e)
