@@ -56,8 +56,7 @@ public class RandomUtils
 		var keys = new List<float>();
 		foreach (var s in data.Keys)
 		{
-			int k = (int)s;
-			keys.Add((float)k);
+			keys.Add((int)s);
 			w.Add(data[s]);
 		}
 		int pos = randomWeightedId(keys);

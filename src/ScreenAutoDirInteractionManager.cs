@@ -235,15 +235,13 @@ public class ScreenAutoDirInteractionManager {
 			
 			// Offset = |1 - dot|: 0 when the candidate lies exactly along dir, 2
 			// when exactly opposite it. With maxDotOffset 0.2, only dot >= 0.8 passes.
-			var AngleDif = 1 - newDot;
-			
-			newDot = Mathf.Abs(AngleDif);
+			newDot = Mathf.Abs(1 - newDot);
 
 			
 			if (newDot > maxDotOffset)
 				continue;
 			
-			float dist = Vector2.Distance( new Vector2(selectedPos.x,selectedPos.y), new Vector2(candidatePos.x,candidatePos.y));
+			float dist = Vector2.Distance( selectedPos, candidatePos );
 
 			DispAngleState state = new DispAngleState(movieClip, newDot, dist, weightFactor);
 			states.Add(state);
@@ -297,17 +295,15 @@ public class ScreenAutoDirInteractionManager {
 	/// </summary>
 	public void setSelected( MovieClip newSelected, bool hilite = true ) {
 		if( m_Selected != null ) {
-			if( m_Selected is MovieClip ) {
-				MovieClip mc = m_Selected as MovieClip;
-				if (mc.totalFrames == 1) {
-					var auto = mc.getChildByName<Sprite>( "__auto_dummy_autohilite" );
-					if (auto != null) {
-						mc.removeChild(auto);
-					}
-					
-				} else {
-					(m_Selected as MovieClip).gotoAndStop( 1 );
+			MovieClip mc = m_Selected;
+			if (mc.totalFrames == 1) {
+				var auto = mc.getChildByName<Sprite>( "__auto_dummy_autohilite" );
+				if (auto != null) {
+					mc.removeChild(auto);
 				}
+				
+			} else {
+				mc.gotoAndStop( 1 );
 			}
 		}
 		
@@ -315,23 +311,21 @@ public class ScreenAutoDirInteractionManager {
 		
 		if( m_Selected != null && hilite ) 
 		{
-			if( m_Selected is MovieClip ) {
-				MovieClip mc = m_Selected as MovieClip;
-				if( mc.totalFrames == 1 ) {
-					Sprite auto = mc.getChildByName<Sprite>( "__auto_dummy_autohilite" );
-					if( auto == null ) {
-						var rect = mc.getBounds(null).rect;
-						auto = new Sprite();
-						auto.name = "__auto_dummy_autohilite";
-						auto.graphics.drawSolidRectangle( new Color(0,1,1,0.2f), rect.x, rect.y, rect.width, rect.height );
-						ButtonUtils.bounceAnim( auto, -1 );
-						mc.addChild(auto);
-					}
-					
-					auto.visible = true;
-				} else {
-					mc.gotoAndStop( 2 );
+			MovieClip mc = m_Selected;
+			if( mc.totalFrames == 1 ) {
+				Sprite auto = mc.getChildByName<Sprite>( "__auto_dummy_autohilite" );
+				if( auto == null ) {
+					var rect = mc.getBounds(null).rect;
+					auto = new Sprite();
+					auto.name = "__auto_dummy_autohilite";
+					auto.graphics.drawSolidRectangle( new Color(0,1,1,0.2f), rect.x, rect.y, rect.width, rect.height );
+					ButtonUtils.bounceAnim( auto, -1 );
+					mc.addChild(auto);
 				}
+				
+				auto.visible = true;
+			} else {
+				mc.gotoAndStop( 2 );
 			}
 		}
 		

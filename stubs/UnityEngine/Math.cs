@@ -96,11 +96,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public static int CeilToInt(float f)
-		{
-			return (int)Math.Ceiling(f);
-		}
-
 		public static float Abs(float f)
 		{
 			return Math.Abs(f);
