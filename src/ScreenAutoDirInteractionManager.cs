@@ -181,7 +181,7 @@ public class ScreenAutoDirInteractionManager {
             return;
         }
 
-		float minAngle = -1f;
+		float minWeight = -1f;
 		List<DispAngleState> states = new List<DispAngleState>();
 		for (int i = 0; i < (buttons != null ? buttons.Count : m_Screen.numChildren); i++) {
 			var child = buttons != null ? buttons[i] : m_Screen.getChildAt(i);
@@ -255,9 +255,9 @@ public class ScreenAutoDirInteractionManager {
 			
 			float weight = s.weight;
 			
-			if (minAngle == -1 || weight < minAngle) {
+			if (minWeight == -1 || weight < minWeight) {
 				foundBtn = s.child;
-				minAngle = weight;
+				minWeight = weight;
 			}
 		}
 			
@@ -383,7 +383,7 @@ public class ScreenAutoDirInteractionManager {
 		}
 	}
 
-	public void addAbdDirHint( string disp, Vector2 dir, string target ) {
+	public void addAbsDirHint( string disp, Vector2 dir, string target ) {
 		DispDirHint hint = new DispDirHint();
 		hint.useAbsDir = true;
 		hint.dir = dir;

@@ -102,7 +102,7 @@ public class MenuTests : Scene
 		button("btn_b", 100, 0);
 		MovieClip far = button("btn_far", 0, 300);
 		var nav = new ScreenAutoDirInteractionManager(screen, "btn_a");
-		nav.addAbdDirHint("btn_a", new Vector2(1, 0), "btn_far");
+		nav.addAbsDirHint("btn_a", new Vector2(1, 0), "btn_far");
 		nav.moveInteractionDir(new Vector2(1, 0));
 		Assert.Same(far, nav.getCurrentFocus());
 	}
