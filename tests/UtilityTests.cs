@@ -9,7 +9,7 @@ using pumpkin.uniSWFInternal.utils;
 using pumpkin.utils;
 using Xunit;
 
-public class SmallJobsTests : Scene
+public class UtilityTests : Scene
 {
 	static Color blue = new Color(0, 0, 1);
 
@@ -190,7 +190,7 @@ public class SmallJobsTests : Scene
 	}
 
 	[Fact]
-	public void proCheckAsWritten()
+	public void isProAnswersTrue()
 	{
 		Assert.True(UniSWFLicense.isPro());
 	}
